@@ -1,0 +1,19 @@
+namespace CysaTor
+{
+#if WINDOWS || XBOX
+    static class Program
+    {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        static void Main(string[] args)
+        {
+            using (Game1 game = new Game1())
+            {
+                game.IsMouseVisible = true;
+                game.Run();
+            }
+        }
+    }
+#endif
+}
