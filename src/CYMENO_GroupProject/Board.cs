@@ -21,6 +21,8 @@ namespace CysaTor
         Piece attackedPiece;
         Piece blackKing;
         Piece whiteKing;
+        Piece blackRook;
+        Piece whiteRook;
         int selectedRow;
         int selectedCol;
         SoundEffect pickUp;
@@ -271,7 +273,7 @@ namespace CysaTor
             AddPiece(0, 3, new Rectangle(880, 340, 270, 280), false,
                             (row, col, targetRow, targetCol) =>
                             {
-                                if (selectedPiece.HasMoved==false && pieces[0].HasMoved==false)
+                                if (selectedPiece.HasMoved==false && blackRook.HasMoved==false)
                                 {
                                     if (col - targetCol == 2 && row == targetRow)
                                     {
@@ -279,7 +281,7 @@ namespace CysaTor
                                         {
                                             return false;
                                         }
-                                        pieces[0].MovePiece(board[0,2]);
+                                        blackRook.MovePiece(board[0,2]);
                                         return true;
                                     }
                                     if (Math.Abs(row - targetRow) > 1 || Math.Abs(col - targetCol) > 1)
@@ -559,6 +561,7 @@ namespace CysaTor
                             });
             }
             blackKing = pieces[4];
+            blackRook = pieces[0];
         }
 
         public void SetUpWhitePieces()
@@ -573,7 +576,7 @@ namespace CysaTor
             AddPiece(7, 3, new Rectangle(880, 0, 270, 280), true,
                             (row, col, targetRow, targetCol) =>
                             {
-                                if (selectedPiece.HasMoved == false && pieces[16].HasMoved==false)
+                                if (selectedPiece.HasMoved == false && whiteRook.HasMoved==false)
                                 {
                                     if (col - targetCol == 2 && row == targetRow)
                                     {
@@ -581,7 +584,7 @@ namespace CysaTor
                                         {
                                             return false;
                                         }
-                                        pieces[16].MovePiece(board[7, 2]);
+                                        whiteRook.MovePiece(board[7, 2]);
                                         return true;
                                     }
                                     if (Math.Abs(row - targetRow) > 1 || Math.Abs(col - targetCol) > 1)
@@ -860,6 +863,7 @@ namespace CysaTor
                             });
             }
             whiteKing = pieces[19];
+            whiteRook = pieces[16];
         }
         public override void Update(GameTime gameTime)
         {
