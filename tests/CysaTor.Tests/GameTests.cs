@@ -132,10 +132,9 @@ namespace CysaTor.Tests
             Assert.True(play.Exited);
         }
 
-        const string Sdl = "libSDL2-2.0.so.0";
-        [DllImport(Sdl)] static extern int SDL_JoystickAttachVirtual(int type, int axes, int buttons, int hats);
-        [DllImport(Sdl)] static extern IntPtr SDL_JoystickOpen(int deviceIndex);
-        [DllImport(Sdl)] static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
+        [DllImport(Play.Sdl)] static extern int SDL_JoystickAttachVirtual(int type, int axes, int buttons, int hats);
+        [DllImport(Play.Sdl)] static extern IntPtr SDL_JoystickOpen(int deviceIndex);
+        [DllImport(Play.Sdl)] static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
 
         [Fact]
         public void GamePadBackButtonQuits()

@@ -15,7 +15,10 @@ namespace CysaTor.Tests
     // A real Game1, started as Program.Main starts it, played with the real pointer (xdotool) one frame at a time.
     sealed class Play : IDisposable
     {
-        [DllImport("libSDL2-2.0.so.0")]
+        // The SDL that MonoGame has loaded.
+        internal const string Sdl = "libSDL2-2.0.so.0";
+
+        [DllImport(Sdl)]
         static extern void SDL_PumpEvents();
 
         public readonly Game1 Game = new Game1();
