@@ -79,7 +79,7 @@ namespace CysaTor
             AddPiece(0, 0, new Rectangle(0, 340, 210, 280), false,
                             (row, col, targetRow, targetCol) =>
                             {
-                                if (row != targetRow && col != targetCol)
+                                if (row != targetRow && col != targetCol || row == targetRow && col == targetCol)
                                 {
                                     return false;
                                 }
@@ -530,7 +530,7 @@ namespace CysaTor
                                             crunchinstance.Play();
                                             return true;
                                         }
-                                        if(targetRow - row <= 2 && targetRow-row >= 0 && col == targetCol)
+                                        if(targetRow - row <= 2 && targetRow-row > 0 && col == targetCol)
                                         {
                                             if(pieces.Where(p => p.Place.Col == col && (p.Place.Row > row && p.Place.Row <= targetRow || p.Place.Row < row && p.Place.Row >= targetRow))
                                                                          .Count() > 0)
@@ -832,7 +832,7 @@ namespace CysaTor
                                             crunchinstance.Play();
                                             return true;
                                         }
-                                        if (row - targetRow <= 2 && row - targetRow >= 0 && col == targetCol)
+                                        if (row - targetRow <= 2 && row - targetRow > 0 && col == targetCol)
                                         {
                                             if (pieces.Where(p => p.Place.Col == col && (p.Place.Row > row && p.Place.Row <= targetRow || p.Place.Row < row && p.Place.Row >= targetRow))
                                                                          .Count() > 0)

@@ -60,6 +60,14 @@ namespace CysaTor.Tests
             return false;
         }
 
+        // Clicks the piece, then its own square, then drops it with a right click.
+        public void Stay(int row, int col)
+        {
+            Click(row, col);
+            Click(row, col);
+            Click(row, col, 3);
+        }
+
         void Frame(string pointer)
         {
             Process.Start("xdotool", pointer).WaitForExit();

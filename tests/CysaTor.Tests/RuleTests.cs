@@ -8,11 +8,12 @@ namespace CysaTor.Tests
         public void RookBishopAndQueenDoNotPassAPiece()
         {
             using var play = new Play();
+            play.Stay(7, 0);
             Assert.False(play.Move(7, 0, 5, 0));
             Assert.False(play.Move(7, 2, 5, 0));
             Assert.False(play.Move(7, 4, 5, 4));
             Assert.False(play.Move(7, 4, 5, 6));
-            play.Move(6, 7, 4, 7);
+            Assert.True(play.Move(6, 7, 4, 7));
             play.Move(1, 0, 2, 0);
             Assert.True(play.Move(7, 7, 5, 7));
             play.Move(2, 0, 3, 0);
@@ -38,9 +39,11 @@ namespace CysaTor.Tests
         public void PawnStepsForwardAndTakesDiagonally()
         {
             using var play = new Play();
+            play.Stay(6, 4);
             Assert.False(play.Move(6, 4, 3, 4));
             Assert.False(play.Move(6, 4, 5, 5));
             Assert.True(play.Move(6, 4, 4, 4));
+            play.Stay(1, 4);
             Assert.True(play.Move(1, 4, 3, 4));
             Assert.False(play.Move(4, 4, 3, 4));
             Assert.False(play.Move(4, 4, 3, 5));
