@@ -61,10 +61,10 @@ namespace CysaTor
 
         private void AddPiece(int row, int col, Rectangle source, bool color, MoveChecker moveCheckMethod)
         {
-            float scale2 = (float)(gridCellSize) / source.Height;
+            float pieceScale = (float)(gridCellSize) / source.Height;
 
             Piece piece = new Piece();
-            piece.Image = new Sprite(game, spriteBatch, piecesTexture, board[row, col].Position, source, scale2, depth + 1);
+            piece.Image = new Sprite(game, spriteBatch, piecesTexture, board[row, col].Position, source, pieceScale, depth + 1);
             piece.Place = board[row, col];
             piece.IsValidMove = moveCheckMethod;
             pieces.Add(piece);
@@ -930,9 +930,9 @@ namespace CysaTor
 
             // Remove all pieces with Image's that are inactive
             var inactivePieces = pieces.Where(p => !p.IsActive);
-            foreach(var toIgnorePiece in inactivePieces)
+            foreach(var inactivePiece in inactivePieces)
             {
-                game.Components.Remove(toIgnorePiece.Image);
+                game.Components.Remove(inactivePiece.Image);
             }
             pieces.RemoveAll(p => !p.IsActive);
 
